@@ -128,7 +128,7 @@ public class GameController : MonoBehaviour
 
         if (bodyType == RigidbodyType2D.Dynamic)
         {
-            soundManager.PlaySound(SoundManager.GAMESTART);
+            soundManager.PlaySound(SoundManager.GAMESTART, 1f);
         }
     }
 
