@@ -190,6 +190,8 @@ public class Scene
         {
             off.SetActive(false);
         }
+        baskets.EnableLeftBasketCollidersAndTriggers(false);      // both baskets start out of the screen
+        baskets.EnableRightBasketCollidersAndTriggers(false);
         foreach (Transform button in ui.settingsButtons.Concat(ui.languageButtons))
         {
             button.gameObject.SetActive(false);
