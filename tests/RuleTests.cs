@@ -76,6 +76,19 @@ public class RuleTests : Play
     }
 
     [Fact]
+    public void Challenges_AClaimBelow100ShowsTheNewPercentage()
+    {
+        PlayerPrefs.SetInt("bestScore", 60);
+        PlayerPrefs.SetInt("totalPercentage", 10);
+        LaterStart();
+        Run("UIController.FromMainScreenToChallenges", "wait 3", "ChallengesController.ClaimBonus", "wait 1");
+        Assert.Equal("30%", scene.challengesController.totalPercentageText.text);
+        Assert.Equal(0.3f, scene.challengesController.totalPercentageIndicator.fillAmount, 4);
+        Assert.False(scene.challengesController.totalPercentageBtn.interactable);
+        Assert.Equal("50", scene.challengesController.actualTargetScoreText.text);
+    }
+
+    [Fact]
     public void Challenges_ClaimingTheLastTargetLeavesNone_AndTheMenuButtonOff()
     {
         PlayerPrefsX.SetIntArray("aviableAchievedBonuses", Claimed(Enumerable.Range(0, 36).ToArray()));

@@ -200,7 +200,7 @@ public class ChallengesController : MonoBehaviour
 
                     if (totalFillValue < 1f)
                     {
-                        totalPercentageText.text = ((totalFillValue * 100f).ToString() + "%");
+                        totalPercentageText.text = ((totalFillValue * 100f).ToString("0") + "%");
                     }
                     else
                     {
