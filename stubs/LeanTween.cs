@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeOutSine, easeInSine, easeOutBack, easeInBack, easeOutCirc, easeInExpo }
+public enum LeanTweenType { linear, easeOutSine, easeInSine, easeOutBack, easeInBack, easeOutCirc, easeInExpo }
 
 public class LTDescr
 {
@@ -104,7 +104,7 @@ public static class LeanTween
                 t.delay -= dt;
                 if (t.delay > 1e-5f) continue;
                 t.started = true;
-                t.passed = -t.delay;
+                t.passed = Math.Max(0, -t.delay);
                 t.Begin();
                 t.onStart?.Invoke();
                 if (t.removed) continue;

@@ -26,7 +26,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        MinMaxGradient startColor = Color.white, overLifetime = Color.white;
+        MinMaxGradient startColor, overLifetime;
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
@@ -56,17 +56,14 @@ namespace UnityEngine
             public Gradient gradient;
             public MinMaxGradient(Color color) { this.color = color; gradient = null; }
             public MinMaxGradient(Gradient gradient) { color = Color.white; this.gradient = gradient; }
-            public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
-            public static implicit operator MinMaxGradient(Gradient g) => new MinMaxGradient(g);
         }
     }
 
     public class Camera : Behaviour
     {
-        float _aspect;
         Matrix4x4 projection = Matrix4x4.identity;
         public float orthographicSize = 5, nearClipPlane = 0.3f, fieldOfView = 60;
-        public float aspect { get => _aspect > 0 ? _aspect : (float)Screen.width / Screen.height; set => _aspect = value; }
+        public float aspect => (float)Screen.width / Screen.height;
         public Matrix4x4 projectionMatrix { get => projection; set => projection = value; }
         public void ResetProjectionMatrix() { projection = Matrix4x4.identity; }
     }
@@ -76,7 +73,7 @@ namespace UnityEngine
         public float alpha = 1;
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Static }
 
     // No simulation: velocity is what the scripts set; the host moves the body.
     public class Rigidbody2D : Component
@@ -89,10 +86,10 @@ namespace UnityEngine
     {
         public bool isTrigger;
         internal virtual Vector2 Size(Vector3 scale) => Vector2.zero;
-        // The collider's size scaled by the transform, centred on its position.
+        // The collider's size scaled by the transform.
         public Bounds bounds
         {
-            get { return new Bounds(transform.position, Size(transform.lossyScale)); }
+            get { return new Bounds { size = Size(transform.lossyScale) }; }
         }
     }
 

@@ -49,7 +49,7 @@ namespace UnityEngine
         public static int width = 1080, height = 1920;
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
