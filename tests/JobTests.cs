@@ -43,6 +43,7 @@ public class JobTests : Play
         Assert.Equal(2, scene.scoreController.score);
         Assert.NotEqual(side, InSide);
         Assert.InRange(ui.timerImage.fillAmount, 0.5f, 0.95f);
+        Assert.Equal(scene.backgroundController.backgroundColors[1], scene.backgroundController.background.color);
 
         Score();
         Score();

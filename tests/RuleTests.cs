@@ -232,6 +232,8 @@ public class RuleTests : Play
         float radius = scene.ball.circleCollider.bounds.size.x / 2f;
         Run("ball -1 2", "hit leftTrigger");
         Assert.Equal(new Vector3(GameController.mainCameraRightSide + radius, 2f, 0f), scene.ball.transform.position);
+        Assert.Equal(scene.ball.transform.position.x, scene.ballShadow.transform.position.x);
+        Assert.True(scene.ballShadow.transform.localScale.x < 1f);
         Run("hit rightTrigger");
         Assert.Equal(GameController.mainCameraLeftSide - radius, scene.ball.transform.position.x);
 
