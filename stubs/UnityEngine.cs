@@ -96,8 +96,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var c = new Coroutine { owner = this };
-            c.stack.Push(routine);
+            var c = new Coroutine { owner = this, routine = routine };
             Engine.coroutines.Add(c);
             c.Step();
             return c;
@@ -239,7 +238,7 @@ namespace UnityEngine
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object wait;
         internal int yieldFrame, endFrame;
         internal float until;
@@ -250,30 +249,21 @@ namespace UnityEngine
             if (wait is WaitForEndOfFrame) return endPhase && Engine.frame >= endFrame;
             if (endPhase || Engine.frame <= yieldFrame) return false;
             if (wait is WaitForSeconds) return Time.time >= until - 1e-5f;
-            if (wait is Coroutine other) return other.done;
             return true;
         }
 
-        // Runs the body up to its next yield; a yielded IEnumerator runs nested.
+        // Runs the body up to its next yield.
         internal void Step()
         {
-            while (!done)
+            if (!owner || !routine.MoveNext())
             {
-                if (!owner) { done = true; return; }
-                IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
-                {
-                    stack.Pop();
-                    if (stack.Count == 0) done = true;
-                    continue;
-                }
-                if (top.Current is IEnumerator nested) { stack.Push(nested); continue; }
-                wait = top.Current;
-                yieldFrame = Engine.frame;
-                if (wait is WaitForSeconds w) until = Time.time + w.seconds;
-                endFrame = Engine.inFrame && !Engine.endPhase ? Engine.frame : Engine.frame + 1;
+                done = true;
                 return;
             }
+            wait = routine.Current;
+            yieldFrame = Engine.frame;
+            if (wait is WaitForSeconds w) until = Time.time + w.seconds;
+            endFrame = Engine.inFrame && !Engine.endPhase ? Engine.frame : Engine.frame + 1;
         }
     }
 
