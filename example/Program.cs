@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public class Game
 {
@@ -145,12 +146,75 @@ public class Game
         {
             return "there is no " + match.Groups[1].Value + "[" + index + "]";
         }
+        string refused = Refused(match.Groups[1].Value + "." + match.Groups[3].Value, components[index], words.Length > 1 ? words[1] : null);
+        if (refused != null)
+        {
+            Engine.Frame(FrameTime);
+            return refused;
+        }
         object[] args = method.GetParameters().Select(p => words.Length > 1
             ? Convert.ChangeType(words[1], p.ParameterType, CultureInfo.InvariantCulture)
             : Activator.CreateInstance(p.ParameterType)).ToArray();
         method.Invoke(components[index], args);
         Engine.Frame(FrameTime);
         return null;
+    }
+
+    /// <summary>Why the event system would not send the press, or null: it clicks only a button on screen, interactable and not under the UI blocker.</summary>
+    private string Refused(string handler, Component component, string arg)
+    {
+        GameObject button = ButtonOf(handler, component, arg);
+        if (button == null)
+        {
+            return "no button calls " + handler;
+        }
+        if (scene.uiController.uiBlocker.activeInHierarchy)
+        {
+            return "the UI blocker is on";
+        }
+        if (!button.activeInHierarchy || ScaledAway(button.transform))
+        {
+            return button.name + " is not on screen";
+        }
+        Button uiButton = button.GetComponent<Button>();
+        return uiButton != null && !uiButton.interactable ? button.name + " is not interactable" : null;
+    }
+
+    /// <summary>The button that calls a handler, as the Unity scene's OnClick lists wire them.</summary>
+    private GameObject ButtonOf(string handler, Component component, string arg)
+    {
+        UIController ui = scene.uiController;
+        ChallengesController challenges = scene.challengesController;
+        return handler switch
+        {
+            "UIController.StartGame" => ui.ms_PlayButtonHaxagon,
+            "UIController.FromMainScreenToChallenges" => ui.ms_challengesButton.gameObject,
+            "UIController.FromMainScreenToBallScreen" => ui.ms_ballsButton.gameObject,
+            "UIController.PauseGame" => ui.pauseBtnCG.gameObject,
+            "UIController.ContinueGame" => ui.pauseScreen_playButton,
+            "UIController.RestartGame" => ui.pauseScreen_restartButton,
+            "UIController.BackToMenuFromPause" => ui.pauseScreen_homeButton,
+            "UIController.PlayFromResultScreen" => ui.resultScreen_playButton,
+            "UIController.FromResultScreenToMainScreen" => ui.resultScreen_homeButton,
+            "UIController.FromResultScreenToChallenges" => ui.resultScreen_challengesBtn,
+            "UIController.FromChallengesToMainScreen" => ui.chs_backBtnCG.gameObject,
+            "UIController.FromBallScreenToMainScreen" => ui.bs_BackButtonCG.gameObject,
+            "UIController.FromBallUnlockToMainScren" => ui.ballUnlockScreen_homeBtn,
+            "UIController.FromBallUnlockToChallenges" => ui.ballUnlockScreen_challengesBtn,
+            "UIController.SettingsButtonPressed" => ui.settingsButtons[0].gameObject,
+            "SoundManager.TurnOnOffMusic" => ui.settingsButtons[1].gameObject,
+            "SoundManager.TurnOnOffSound" => ui.settingsButtons[2].gameObject,
+            "UIController.TurnVibrationOnOff" => ui.settingsButtons[3].gameObject,
+            "UIController.OnInstructionButtonClick" => ui.settingsButtons[4].gameObject,
+            "UIController.OnAboutButtonClick" => ui.settingsButtons[5].gameObject,
+            "UIController.LanguageButtonPressed" => ui.settingsButtons[6].gameObject,
+            "TextManager.ChangeLanguage" => ui.languageButtons[int.Parse(arg ?? "0")].gameObject,
+            "ChallengesController.ClaimBonus" => challenges.bonusButtonGO,
+            "ChallengesController.UnlockBall" => ui.resultScreen.activeInHierarchy ? ui.resultScreen_claimBallButton.gameObject : challenges.totalPercentageBtn.gameObject,
+            "AchievmentItem.OnAchievmentItemClick" => ((AchievmentItem)component).button.gameObject,
+            "BallUIItem.OnBallItemClick" => component.gameObject,
+            _ => null,
+        };
     }
 
     /// <summary>The scene's components of a type, in the order they were made; the prefabs' templates left out.</summary>

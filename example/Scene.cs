@@ -190,6 +190,12 @@ public class Scene
         {
             off.SetActive(false);
         }
+        foreach (GameObject scaledIn in new[] { ui.resultScreen_homeButton, ui.resultScreen_playButton, ui.resultScreen_challengesBtn,
+            ui.resultScreen_claimBallButton.gameObject, ui.pauseScreen_playButton, ui.pauseScreen_restartButton, ui.pauseScreen_homeButton,
+            ui.ballUnlockScreen_homeBtn, ui.ballUnlockScreen_challengesBtn })
+        {
+            scaledIn.transform.localScale = Vector3.zero;     // the game scales these in as their screen shows
+        }
         baskets.EnableLeftBasketCollidersAndTriggers(false);      // both baskets start out of the screen
         baskets.EnableRightBasketCollidersAndTriggers(false);
         foreach (Transform button in ui.settingsButtons.Concat(ui.languageButtons))

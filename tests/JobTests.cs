@@ -15,6 +15,8 @@ public class JobTests : Play
         Assert.False(ui.mainMenu.activeSelf);
         Assert.True(ui.tutorialHandCG.gameObject.activeSelf);
         Assert.Equal(scene.soundManager.gameMusic, scene.soundManager.musicSource.clip);
+        Assert.Equal("pauseBtnCG is not on screen", game.Run("UIController.PauseGame"));
+        Assert.Equal(1f, Time.timeScale);
         Score();
         EndGame();
 
@@ -157,7 +159,9 @@ public class JobTests : Play
         Assert.True(ui.resultScreen_claimBallButton.interactable);
         Assert.Equal("OPEN", ui.resultScreen_totalPercentageText.text);
 
-        Run("ChallengesController.UnlockBall", "wait 1");
+        Run("ChallengesController.UnlockBall");
+        Assert.Equal("the UI blocker is on", game.Run("UIController.FromBallUnlockToMainScren"));
+        Run("wait 1");
         Assert.True(ui.ballUnlockingScreen.activeSelf);
         Assert.Equal(2, BallShopController.unlockedBalls.Sum());
         Assert.Equal(0, PlayerPrefs.GetInt("totalPercentage"));
@@ -173,23 +177,29 @@ public class JobTests : Play
         Run("UIController.FromMainScreenToChallenges", "wait 3");
         Assert.True(ui.challengesScreen.activeSelf);
         Assert.Equal(new[] { "10", "50", "100", "150", "200" }, scene.challengesController.achievmentItems.Select(i => i.itemText.text));
+        Assert.Equal("button is not interactable", game.Run("AchievmentItem[2].OnAchievmentItemClick"));
+
+        Run("AchievmentItem[1].OnAchievmentItemClick");
+        Assert.Equal("50", scene.challengesController.actualTargetScoreText.text);
+        Assert.EndsWith("20%", scene.challengesController.bonusText.text);
         Assert.True(scene.challengesController.bonusButtonGO.activeSelf);
 
         Run("ChallengesController.ClaimBonus", "wait 1");
         Assert.Equal(110, ChallengesController.totalPercentage);
-        Assert.Equal(new[] { "50", "100", "150", "200", "230" }, scene.challengesController.achievmentItems.Select(i => i.itemText.text));
+        Assert.Equal(new[] { "10", "100", "150", "200", "230" }, scene.challengesController.achievmentItems.Select(i => i.itemText.text));
         Assert.Equal("OPEN", scene.challengesController.totalPercentageText.text);
         Assert.True(scene.challengesController.totalPercentageBtn.interactable);
-        Assert.Equal(1, PlayerPrefsX.GetIntArray("aviableAchievedBonuses")[0]);
+        Assert.Equal(1, PlayerPrefsX.GetIntArray("aviableAchievedBonuses")[1]);
 
-        Run("AchievmentItem[2].OnAchievmentItemClick");
-        Assert.Equal("150", scene.challengesController.actualTargetScoreText.text);
-        Assert.EndsWith("20%", scene.challengesController.bonusText.text);
+        Run("ChallengesController.ClaimBonus", "wait 1");
+        Assert.Equal("100", scene.challengesController.actualTargetScoreText.text);
         Assert.False(scene.challengesController.bonusButtonGO.activeSelf);
+        Assert.Equal("bonusButtonGO is not on screen", game.Run("ChallengesController.ClaimBonus"));
+        Assert.Equal(130, ChallengesController.totalPercentage);
 
         Run("ChallengesController.UnlockBall", "wait 2");
         Assert.True(ui.ballUnlockingScreen.activeSelf);
-        Assert.Equal(10, PlayerPrefs.GetInt("totalPercentage"));
+        Assert.Equal(30, PlayerPrefs.GetInt("totalPercentage"));
         Assert.Equal(2, PlayerPrefsX.GetIntArray("unlockedBalls").Sum());
     }
 
@@ -263,7 +273,7 @@ public class JobTests : Play
         Score();
         Assert.Empty(scene.soundManager.soundSource.played);
         Assert.Equal(0, Handheld.vibrations);
-        Run("UIController.PauseGame", "wait 2", "SoundManager.TurnOnOffMusic", "SoundManager.TurnOnOffSound", "UIController.TurnVibrationOnOff");
+        Run("UIController.PauseGame", "wait 2", "UIController.SettingsButtonPressed", "wait 1", "SoundManager.TurnOnOffMusic", "SoundManager.TurnOnOffSound", "UIController.TurnVibrationOnOff");
         Assert.True(scene.soundManager.musicSource.isPlaying);
         Assert.True(PlayerPrefsX.GetBool("isMusicEnabled"));
         Assert.True(PlayerPrefsX.GetBool("isSoundEnabled"));
@@ -287,11 +297,11 @@ public class JobTests : Play
     public void Language_ChangesTheTexts_RussianAlsoTheFont_SavedAndFirstTakenFromTheMachine()
     {
         CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("de-DE");
-        Start();
+        LaterStart();
         Assert.Equal("TIPPEN", ui.tapText.text);
         Assert.Equal(1, PlayerPrefs.GetInt("languageIdx"));
 
-        Run("TextManager.ChangeLanguage 6");
+        Run("UIController.SettingsButtonPressed", "wait 1", "UIController.LanguageButtonPressed", "wait 1", "TextManager.ChangeLanguage 6");
         Assert.Equal("РЕКОРД", scene.textManager.bestText.text);
         Assert.Same(scene.textManager.russianFont, scene.textManager.bestText.font);
         Assert.Equal(6, PlayerPrefs.GetInt("languageIdx"));
@@ -299,7 +309,7 @@ public class JobTests : Play
         CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
         Start();
         Assert.Equal("РЕКОРД", scene.textManager.bestText.text);
-        Run("TextManager.ChangeLanguage 0");
+        Run("UIController.SettingsButtonPressed", "wait 1", "UIController.LanguageButtonPressed", "wait 1", "TextManager.ChangeLanguage 0");
         Assert.Equal("BEST", scene.textManager.bestText.text);
         Assert.Same(scene.textManager.normalFont, scene.textManager.bestText.font);
     }

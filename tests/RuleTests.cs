@@ -86,6 +86,8 @@ public class RuleTests : Play
         Assert.Equal(0.3f, scene.challengesController.totalPercentageIndicator.fillAmount, 4);
         Assert.False(scene.challengesController.totalPercentageBtn.interactable);
         Assert.Equal("50", scene.challengesController.actualTargetScoreText.text);
+        Assert.Equal("totalPercentageBtn is not interactable", game.Run("ChallengesController.UnlockBall"));
+        Assert.Equal(30, ChallengesController.totalPercentage);
     }
 
     [Fact]
@@ -172,14 +174,18 @@ public class RuleTests : Play
     #region BallShopController
 
     [Fact]
-    public void BallShop_NoBallLeftToUnlock_OpenDoesNothing()
+    public void BallShop_NoBallLeftToUnlock_NeitherTheChallengesNorTheClaimButtonOpen()
     {
         PlayerPrefsX.SetIntArray("unlockedBalls", Enumerable.Repeat(1, 51).ToArray());
         PlayerPrefs.SetInt("totalPercentage", 100);
+        PlayerPrefs.SetInt("bestScore", 60);
         LaterStart();
-        Assert.False(ui.ms_challengesButton.interactable);
-        Run("UIController.FromMainScreenToChallenges", "wait 3", "ChallengesController.UnlockBall", "wait 2");
-        Assert.False(ui.ballUnlockingScreen.activeSelf);
+        Assert.Equal("ms_challengesButton is not interactable", game.Run("UIController.FromMainScreenToChallenges"));
+        Run("UIController.StartGame", "wait 1");
+        Score();
+        EndGame();
+        Assert.False(ui.resultScreen_claimBallButton.gameObject.activeSelf);
+        Assert.Equal("resultScreen_challengesBtn is not on screen", game.Run("UIController.FromResultScreenToChallenges"));
         Assert.Equal(100, PlayerPrefs.GetInt("totalPercentage"));
     }
 
@@ -271,7 +277,7 @@ public class RuleTests : Play
         Run("UIController.StartGame", "wait 1");
         Score();
         EndGame();
-        Run("background", "UIController.PauseGame", "wait 1");
+        Run("background", "wait 1");
         Assert.False(ui.pauseScreenGO.activeSelf);
         Assert.Equal(1.3f, Time.timeScale);
     }
