@@ -201,6 +201,12 @@ public class JobTests : Play
         Assert.True(ui.ballUnlockingScreen.activeSelf);
         Assert.Equal(30, PlayerPrefs.GetInt("totalPercentage"));
         Assert.Equal(2, PlayerPrefsX.GetIntArray("unlockedBalls").Sum());
+
+        // every target claimed: the bar still shows what is banked
+        PlayerPrefsX.SetIntArray("aviableAchievedBonuses", Enumerable.Repeat(1, 37).ToArray());
+        LaterStart();
+        Assert.Equal("30%", scene.challengesController.totalPercentageText.text);
+        Assert.False(scene.challengesController.totalPercentageBtn.interactable);
     }
 
     [Fact]

@@ -453,10 +453,11 @@ public class UIController : MonoBehaviour {
             
         } else {
             for (int i = 1; i < settingsButtons.Length; i++) {
+                int btnIdx = i;     // the loop's i is shared by the callbacks below
                 Vector2 pointTo = new Vector2(langBtnPos.x + (diffBtnDistancePerLoop * i), settingBtnPos.y);
 
                 LeanTween.move(settingsButtons[settingsButtons.Length - i].gameObject, pointTo, 0.04f).setOnStart(() => {
-                    if (!uiBlocker.activeInHierarchy && i != settingsButtons.Length - 1) {
+                    if (!uiBlocker.activeInHierarchy && btnIdx != settingsButtons.Length - 1) {
                         EnableUIBlocker(true);
                     }
                 }).setDelay(0.04f * i + delay);

@@ -76,6 +76,19 @@ public class ChallengesController : MonoBehaviour
 
     public void SetScreen()
     {
+        if (totalPercentage < 100)
+        {
+            totalPercentageText.text = totalPercentage.ToString() + "%";
+            totalPercentageBtn.interactable = false;
+            totalPercentageIndicator.fillAmount = (float)totalPercentage / 100;
+        }
+        else
+        {
+            totalPercentageBtn.interactable = true;
+            totalPercentageText.text = TextManager.openText;
+            totalPercentageIndicator.fillAmount = 1;
+        }
+
         if (!IsAchievmentAviable()) return;
 
         for (int i = 0; i < achievmentItems.Length; i++)
@@ -89,19 +102,6 @@ public class ChallengesController : MonoBehaviour
 
         actualTargetScoreText.text = targetScores[onScreenAchievmentIdxs[0]].ToString();
         bonusText.text = TextManager.bonusText + Environment.NewLine + bonuses[onScreenAchievmentIdxs[0]] + "%";
-
-        if (totalPercentage < 100)
-        {
-            totalPercentageText.text = totalPercentage.ToString() + "%";
-            totalPercentageBtn.interactable = false;
-            totalPercentageIndicator.fillAmount = (float)totalPercentage / 100;
-        }
-        else
-        {
-            totalPercentageBtn.interactable = true;
-            totalPercentageText.text = TextManager.openText;
-            totalPercentageIndicator.fillAmount = 1;
-        }
 
         float rate = 0;
 

@@ -191,7 +191,7 @@ public class TextManager : MonoBehaviour
             scoreContr_ringScoreText.font = normalFont;
             scoreContr_bestScoreText.font = normalFont;
 
-            ballText.font = russianFont;
+            ballText.font = normalFont;
         }
 
         claimText = GetText(LString.CLAIM).ToUpper();

@@ -127,7 +127,7 @@ public class BasketsController : MonoBehaviour
 
     public void SetBaskets()
     {
-        basketWidth = leftBasket.GetComponent<BoxCollider2D>().bounds.size.x * leftBasket.transform.localScale.x;
+        basketWidth = leftBasket.GetComponent<BoxCollider2D>().bounds.size.x;
         rightBasketOutPos = new Vector2(GameController.mainCameraRightSide + basketWidth, 0);
         rightBasketInPos = new Vector2(GameController.mainCameraRightSide - 2.15f * basketWidth / 2.5f, 0);
 
