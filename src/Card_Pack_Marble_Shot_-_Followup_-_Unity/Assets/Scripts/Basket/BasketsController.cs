@@ -71,7 +71,7 @@ public class BasketsController : MonoBehaviour
     private Vector2 rightBasketInPos, rightBasketOutPos;
     private float minBasketY, maxBasketY;
     private SpriteRenderer circleEffectSR;
-    private TrailRenderer highShotTrailRenderer;
+    private TrailRenderer cleanShotTrailRenderer;
     private ParticleSystem offTheBoardTrailPS;
     private Vector3 eclipsePosition;
     private bool isLeftBasketBlack, isRightBasketBlack;
@@ -143,7 +143,7 @@ public class BasketsController : MonoBehaviour
         ballShadow.maxShadowPosY = maxBasketY;
         ballShadow.SetShadow();
         circleEffectSR = circleEffectGO.GetComponent<SpriteRenderer>();
-        highShotTrailRenderer = cleanShotTrailGO.GetComponent<TrailRenderer>();
+        cleanShotTrailRenderer = cleanShotTrailGO.GetComponent<TrailRenderer>();
         offTheBoardTrailPS = offTheBoardTrailGO.GetComponent<ParticleSystem>();
         eclipsePosition = eclipseGameObject.transform.position;
     }
@@ -153,7 +153,7 @@ public class BasketsController : MonoBehaviour
         circleEffectGO.SetActive(false);
         circleEffectGO.transform.localScale = Vector2.zero;
         circleEffectSR.color = Color.white;
-        highShotTrailRenderer.Clear();
+        cleanShotTrailRenderer.Clear();
         offTheBoardTrailPS.Clear();
     }
 
@@ -249,12 +249,12 @@ public class BasketsController : MonoBehaviour
 
     public void CleanShotEffect(bool onLeftBasket)
     {
-        Vector2 mayTheGoalBeWithYou = Vector2.zero;
+        Vector2 toPosition = Vector2.zero;
         if (onLeftBasket)
         {
             cleanShotTrailGO.transform.position = leftBasketCleanShotFrom.position;
             cleanShotTrailGO.SetActive(true);
-            mayTheGoalBeWithYou = leftBasketCleanShotTo.position;
+            toPosition = leftBasketCleanShotTo.position;
             circleEffectGO.transform.position = leftBasketCircleMidPoint.position;
             LeftBasketOut(0.75f);
         }
@@ -263,19 +263,19 @@ public class BasketsController : MonoBehaviour
        
             cleanShotTrailGO.transform.position = rightBasketCleanShotFrom.position;
             cleanShotTrailGO.SetActive(true);
-            mayTheGoalBeWithYou = rightBasketCleanShotTo.position;
+            toPosition = rightBasketCleanShotTo.position;
             circleEffectGO.transform.position = rightBasketCircleMidPoint.position;
             RightBasketOut(0.75f);
         }
 
 
-        LeanTween.move(cleanShotTrailGO, mayTheGoalBeWithYou, 0.4f).setOnStart(() =>
+        LeanTween.move(cleanShotTrailGO, toPosition, 0.4f).setOnStart(() =>
         {
             cleanShotTrailGO.SetActive(true);
-            highShotTrailRenderer.Clear();
+            cleanShotTrailRenderer.Clear();
         }).setOnComplete(() =>
          {
-             highShotTrailRenderer.Clear();
+             cleanShotTrailRenderer.Clear();
              cleanShotTrailGO.SetActive(false);
          });
 
